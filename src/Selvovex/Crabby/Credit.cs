@@ -22,8 +22,8 @@ namespace Selvovex.Crabby
 
     private void OnBackButtonClicked()
     {
-      // Back always returns to Page1.
-      MonoSingleton<Navigation.NavigationService>.Instance.Redirect(Navigation.PageLabel.Page1);
+      // Back always returns to Intro.
+      MonoSingleton<Navigation.NavigationService>.Instance.Redirect((int)Navigation.NavigationSite.Intro);
     }
   }
 }

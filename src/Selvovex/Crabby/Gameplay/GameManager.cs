@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using TMPro;
 
 using Selvovex.Audio;
-using Selvovex.Config;
 using Selvovex.Effects;
 using Selvovex.IO;
 using Selvovex.Messaging;

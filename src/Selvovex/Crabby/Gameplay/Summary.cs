@@ -31,7 +31,7 @@ namespace Selvovex.Crabby.Gameplay
         {
             // Unavailable after clicked
             hitbox.enabled = false;
-            NavigationService.Instance.Redirect(Scene.Ending);
+            NavigationService.Instance.Redirect((int)NavigationSite.Outro);
         }
 
         private void Update()
