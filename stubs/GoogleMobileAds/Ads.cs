@@ -1,5 +1,5 @@
 // Stand-in for the ads SDK (Google Mobile Ads), which this machine lacks; no ad service is reached.
-// A load succeeds at once. A full-screen ad takes the app's focus while it shows, then gives it back.
+// A load succeeds on the next frame. A full-screen ad takes the app's focus while it shows, then gives it back.
 using System;
 using UnityEngine;
 
@@ -55,11 +55,14 @@ namespace GoogleMobileAds.Api
 
         protected void Load()
         {
-            loaded = true;
-            if (OnAdLoaded != null)
+            Engine.Later(() =>
             {
-                OnAdLoaded(this, EventArgs.Empty);
-            }
+                loaded = true;
+                if (OnAdLoaded != null)
+                {
+                    OnAdLoaded(this, EventArgs.Empty);
+                }
+            });
         }
 
         /// <summary>Takes the focus, opens, plays, closes and gives the focus back.</summary>
