@@ -377,5 +377,62 @@ namespace Tests
             AdsService.Instance.ShowInterstitial();
             Assert.Equal(2, Occurrences("[ads] interstitial shows"));
         }
+
+        [Fact]
+        public void FighterPanelsHealTheirFighterAndRaiseItsStatsByTen()
+        {
+            Play();
+            GameObject.Find("Ally").GetComponent<Character>().UnderAttack(30);
+            Tap("Ally Panel");
+            Assert.Equal(new[] { "110", "( 110 )", "30", "15" }, new[] { "Ally Health", "Ally Max Health", "Ally Attack", "Ally Defense" }.Select(Text));
+
+            int[] foe = new[] { "Foe Max Health", "Foe Attack", "Foe Defense" }.Select(n => int.Parse(Text(n).Trim('(', ')', ' '))).ToArray();
+            Tap("Foe Panel");
+            Assert.Equal((foe[0] + 10).ToString(), Text("Foe Health"));
+            Assert.Equal(new[] { foe[1] + 10, foe[2] + 10 }, new[] { Number("Foe Attack"), Number("Foe Defense") });
+        }
+
+        private void Buy(string product)
+        {
+            Tap(product);
+            Tap("Positive");
+        }
+
+        [Fact]
+        public void AnUnpaidPurchaseFailsAndChangesNoCoins()
+        {
+            Tap("Shop");
+            RunUntil(() => GameObject.Find("Shop Canvas") != null);
+            Tap("4000 Coins");
+            Assert.Equal("Purchase Failed.", Alert());
+            Assert.Equal(-1, PlayerPrefs.GetInt("IAP.TotalCoins", -1));
+        }
+
+        [Fact]
+        public void PaidPurchasesAddCoinsAndRemoveTheAds()
+        {
+            AppStore.Billing.Pays = true;
+            Tap("Shop");
+            RunUntil(() => GameObject.Find("Shop Canvas") != null);
+            Tap("250 Coins");
+            Assert.Equal("Purchase Completed.", Alert());
+            Tap("Positive");
+            Buy("1800 Coins");
+            Buy("4000 Coins");
+            Assert.Equal(250 + 1800 + 4000, PlayerPrefs.GetInt("IAP.TotalCoins", 0));
+
+            Buy("Remove Ads");
+            Assert.Equal(1, PlayerPrefs.GetInt("IAP.RemoveAds", 0));
+            Tap("Back");
+            RunUntil(() => GameObject.Find("Intro Canvas") != null);
+            DatabaseService.Instance.Characters["Crabby"].BasicHealth = 1;
+            int banners = Occurrences("[ads] banner");
+            Play();
+            FinishFight("Defeat");
+            Tap("Outcome");
+            Assert.Equal(banners, Occurrences("[ads] banner"));
+            Assert.DoesNotContain("[ads] interstitial shows", Output);
+            Assert.Equal("Congratulation\nYou survived 0 days!", Text("Summary Message"));
+        }
 }
 }

@@ -1,3 +1,4 @@
+using AppStore;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +16,12 @@ namespace Selvovex.Crabby
         [SerializeField]
         private Button hitbox = null;
 
+        [SerializeField]
+        private string productId = null;
+
+        [SerializeField]
+        private Shop shop = null;
+
         /// <summary>
         /// Every tap on the product area goes through the hitbox to OnClicked.
         /// </summary>
@@ -23,9 +30,12 @@ namespace Selvovex.Crabby
             hitbox.onClick.AddListener(OnClicked);
         }
 
+        /// <summary>
+        /// Buys the product from the app store, which answers through one of the shop's two methods.
+        /// </summary>
         private void OnClicked()
         {
-
+            Billing.Purchase(productId, shop.OnPurchaseCompleted, shop.OnPurchaseFailed);
         }
     }
 }

@@ -88,6 +88,8 @@ namespace Selvovex.Crabby.Gameplay
         {
             floatingTexts = new List<FloatingText>();
             // Listen to UI events
+            allyPanel.onClick.AddListener(OnAllyPanelClicked);
+            foePanel.onClick.AddListener(OnFoePanelClicked);
             timeScaleButton.onClick.AddListener(OnTimeScaleButtonClicked);
             // Buttons bound here are not unbound in OnDestroy.
             rewardBasedVideoButton.onClick.AddListener(OnRewardBasedVideoButtonClicked);
