@@ -167,8 +167,6 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Object ? this == (Object)other : other == null && destroyed; }
 
         public override int GetHashCode() { return instanceId; }
-
-        public override string ToString() { return name; }
     }
 
     public class ScriptableObject : Object
