@@ -62,7 +62,11 @@ namespace UnityEngine
                     clone = CloneTree(source, parent, map);
                     foreach (KeyValuePair<Object, Object> pair in map)
                     {
-                        CopyFields(pair.Key, pair.Value, map);
+                        // A GameObject's own state is copied by CloneTree; its components hold the fields.
+                        if (pair.Key is Component)
+                        {
+                            CopyFields(pair.Key, pair.Value, map);
+                        }
                     }
                 }
                 finally
